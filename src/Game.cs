@@ -204,7 +204,7 @@ public class Game : Engine
                     AudioPlayer.PlayEffect(AudioEffect.Crystal);
                     break;
                 default:
-                    AudioPlayer.PlayEffect(explosionForce <= 0f ? AudioEffect.Undead : AudioEffect.Blitz);
+                    AudioPlayer.PlayEffect(explosionForce <= 0f ? AudioEffect.BubblePop : AudioEffect.BubbleBoom);
                     break;
             }
         }

@@ -5,9 +5,9 @@ namespace Assets.Scripts.Helpers {
     public static class PrefabsHelper {
         public static GameObject InstantiateBubble(BubbleType bubbleType, BubbleAbility bubbleAbility)
         {
-            // Rock loads by type alone, Magneto joins ability then type, and every other ability
+            // None loads by type alone, Magneto joins ability then type, and every other ability
             // loads by ability alone. Magneto with type X loads Prefabs/Bubbles/MagnetoX.
-            var path = bubbleAbility == BubbleAbility.Rock
+            var path = bubbleAbility == BubbleAbility.None
                            ? string.Format("Prefabs/Bubbles/{0}", bubbleType)
                            : bubbleAbility == BubbleAbility.Magneto
                                  ? string.Format("Prefabs/Bubbles/{0}{1}", bubbleAbility, bubbleType)
