@@ -181,6 +181,7 @@ namespace UnityEngine
         internal static void Step(float dt)
         {
             var colliders = Host.ActiveComponents().OfType<Collider>().ToList();
+            var n = colliders.Count;
             var bodies = colliders.Select(i => i.rigidbody).ToArray();
             var inverseMasses = colliders.Select(i => i.InverseMass).ToArray();
             foreach (var body in bodies.Where(i => (object)i != null && i.Moves).Distinct())
@@ -189,25 +190,30 @@ namespace UnityEngine
                 body.transform.position += body.velocity * dt;
                 body.Force = Vector3.zero;
             }
+            var shapes = colliders.Select(i => new Shape(i)).ToArray();
             var touching = new HashSet<Tuple<Collider, Collider>>();
-            for (var iteration = 0; iteration < Iterations; iteration++)
+            // Contacts between moving bodies first, then those with static ones, so that a pile ends
+            // up outside the walls.
+            for (var pass = 0; pass < 2 * Iterations; pass++)
             {
-                for (var i = 0; i < colliders.Count; i++)
-                for (var j = i + 1; j < colliders.Count; j++)
+                for (var i = 0; i < n; i++)
+                for (var j = i + 1; j < n; j++)
                 {
-                    if ((object)bodies[i] == null && (object)bodies[j] == null) continue;
-                    var a = colliders[i];
-                    var b = colliders[j];
-                    if (ReferenceEquals(a.gameObject, b.gameObject)) continue;
+                    var ia = inverseMasses[i];
+                    var ib = inverseMasses[j];
+                    if ((ia == 0 || ib == 0) != (pass % 2 == 1)) continue;
+                    var a = shapes[i];
+                    var b = shapes[j];
+                    var reach = a.Reach + b.Reach + 0.01f;
+                    if (Math.Abs(a.Position.x - b.Position.x) > reach || Math.Abs(a.Position.y - b.Position.y) > reach) continue;
+                    if (((object)bodies[i] == null && (object)bodies[j] == null) || ReferenceEquals(colliders[i].gameObject, colliders[j].gameObject)) continue;
                     Vector3 normal;
                     var depth = Contact(a, b, out normal);
                     if (depth < -0.01f) continue;
-                    touching.Add(Tuple.Create(a, b));
-                    var ia = inverseMasses[i];
-                    var ib = inverseMasses[j];
+                    touching.Add(Tuple.Create(colliders[i], colliders[j]));
                     if (depth <= 0 || ia + ib <= 0) continue;
-                    if (ia > 0) a.transform.position -= normal * depth * ia / (ia + ib);
-                    if (ib > 0) b.transform.position += normal * depth * ib / (ia + ib);
+                    a.Position -= normal * depth * ia / (ia + ib);
+                    b.Position += normal * depth * ib / (ia + ib);
                     var va = ia > 0 ? bodies[i].velocity : Vector3.zero;
                     var vb = ib > 0 ? bodies[j].velocity : Vector3.zero;
                     var approach = Vector3.Dot(vb - va, normal);
@@ -217,6 +223,8 @@ namespace UnityEngine
                     if (ib > 0) bodies[j].velocity = vb + normal * impulse * ib;
                 }
             }
+            for (var i = 0; i < n; i++)
+                if (inverseMasses[i] > 0) colliders[i].transform.position = shapes[i].Position;
             foreach (var pair in touching.Where(i => !_touching.Contains(i)).ToList())
             {
                 pair.Item1.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = pair.Item2 });
@@ -226,47 +234,73 @@ namespace UnityEngine
         }
 
         /// <summary>
+        /// A collider's shape in the world, read once a step.
+        /// </summary>
+        private class Shape
+        {
+            public Vector3 Position;
+            public readonly float Radius;
+            public readonly Quaternion Rotation;
+            public readonly Vector3 HalfSize;
+            public readonly float Reach;
+
+            public Shape(Collider collider)
+            {
+                Position = collider.transform.position;
+                Rotation = collider.transform.rotation;
+                var sphere = collider as SphereCollider;
+                if (sphere != null)
+                {
+                    Radius = sphere.WorldRadius;
+                    Reach = Radius;
+                    return;
+                }
+                Radius = -1;
+                HalfSize = ((BoxCollider)collider).HalfSize;
+                Reach = HalfSize.magnitude;
+            }
+        }
+
+        /// <summary>
         /// The depth of the overlap (negative: the gap) and the normal from a to b.
         /// </summary>
-        private static float Contact(Collider a, Collider b, out Vector3 normal)
+        private static float Contact(Shape a, Shape b, out Vector3 normal)
         {
             normal = Vector3.up;
-            var sa = a as SphereCollider;
-            var sb = b as SphereCollider;
-            if (sa != null && sb != null)
+            if (a.Radius >= 0 && b.Radius >= 0)
             {
-                var offset = sb.transform.position - sa.transform.position;
+                var offset = b.Position - a.Position;
                 var distance = offset.magnitude;
                 if (distance > 1e-5f) normal = offset / distance;
-                return sa.WorldRadius + sb.WorldRadius - distance;
+                return a.Radius + b.Radius - distance;
             }
-            if (sa == null && sb == null) return -1;
-            var depth = SphereBox(sa ?? sb, (BoxCollider)(sa == null ? a : b), out normal);
-            if (sa != null) normal = -normal;
+            if (a.Radius < 0 && b.Radius < 0) return -1;
+            var depth = a.Radius < 0 ? SphereBox(b, a, out normal) : SphereBox(a, b, out normal);
+            if (a.Radius >= 0) normal = -normal;
             return depth;
         }
 
         /// <summary>
         /// The normal points from the box to the sphere.
         /// </summary>
-        private static float SphereBox(SphereCollider sphere, BoxCollider box, out Vector3 normal)
+        private static float SphereBox(Shape sphere, Shape box, out Vector3 normal)
         {
-            var centre = box.ToLocal(sphere.transform.position);
+            var centre = box.Rotation.inverse * (sphere.Position - box.Position);
             var half = box.HalfSize;
             var closest = new Vector3(Mathf.Clamp(centre.x, -half.x, half.x), Mathf.Clamp(centre.y, -half.y, half.y), Mathf.Clamp(centre.z, -half.z, half.z));
             var offset = centre - closest;
             var distance = offset.magnitude;
             if (distance > 1e-5f)
             {
-                normal = box.transform.rotation * (offset / distance);
-                return sphere.WorldRadius - distance;
+                normal = box.Rotation * (offset / distance);
+                return sphere.Radius - distance;
             }
             // The centre lies inside the box: out through the nearest face.
             var gapX = half.x - Math.Abs(centre.x);
             var gapY = half.y - Math.Abs(centre.y);
             var local = gapX < gapY ? new Vector3(Mathf.Sign(centre.x), 0, 0) : new Vector3(0, Mathf.Sign(centre.y), 0);
-            normal = box.transform.rotation * local;
-            return sphere.WorldRadius + Math.Min(gapX, gapY);
+            normal = box.Rotation * local;
+            return sphere.Radius + Math.Min(gapX, gapY);
         }
     }
 }

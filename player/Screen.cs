@@ -1,0 +1,84 @@
+using System;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using Assets.Scripts.Helpers;
+using UnityEngine;
+
+namespace Player
+{
+    /// <summary>
+    /// What the player sees and touches, as text: the displayed panels with their labels and
+    /// buttons, the labels outside the panels, the bubbles; presses and taps.
+    /// </summary>
+    public static class Screen
+    {
+        public static string Describe()
+        {
+            var text = new StringBuilder();
+            foreach (var panel in Finder.FindObjectsOfType<TweenPanel>().Where(i => i.Displayed))
+            {
+                text.AppendFormat("[{0}]", panel.name);
+                foreach (var label in panel.GetComponentsInChildren<UILabel>().Where(i => PanelOf(i.transform) == panel && i.text != string.Empty))
+                    text.AppendFormat(" \"{0}\"", Flat(label.text));
+                foreach (var button in Buttons().Where(i => PanelOf(i.transform) == panel))
+                    text.AppendFormat(" <{0}{1}>", button.name, button.GetComponent<UIButton>() == null || button.GetComponent<UIButton>().isEnabled ? string.Empty : " locked");
+                text.AppendLine();
+            }
+            foreach (var label in Finder.FindObjectsOfType<UILabel>().Where(i => PanelOf(i.transform) == null))
+                text.AppendFormat("[{0}] \"{1}\"{2}", label.transform.parent.name, Flat(label.text), Environment.NewLine);
+            return text.ToString();
+        }
+
+        public static string Look()
+        {
+            var text = new StringBuilder();
+            foreach (var bubble in Game.Pool)
+                text.AppendFormat("{0} {1} {2}{3}", bubble.Type, bubble.Ability, (Vector2)bubble.transform.position, Environment.NewLine);
+            return text.AppendFormat("{0} bubbles{1}", Game.Pool.Count, Environment.NewLine).ToString();
+        }
+
+        /// <summary>
+        /// A finger down and up on the active button of that name; refused while it is disabled.
+        /// </summary>
+        public static string Press(string name)
+        {
+            var button = Buttons().FirstOrDefault(i => i.name == name);
+            if (button == null) return string.Format("No active button {0}.{1}", name, Environment.NewLine);
+            var uiButton = button.GetComponent<UIButton>();
+            if (uiButton != null && !uiButton.isEnabled) return string.Format("{0} is locked.{1}", name, Environment.NewLine);
+            button.SendMessage("OnPress", true);
+            button.SendMessage("OnPress", false);
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// A finger on that world point of the field, in the next frame.
+        /// </summary>
+        public static void Tap(Vector2 world)
+        {
+            var viewport = CameraHelper.Current.WorldToViewportPoint(world);
+            Host.Click(new Vector3(viewport.x * UnityEngine.Screen.width, viewport.y * UnityEngine.Screen.height));
+        }
+
+        private static GameObject[] Buttons()
+        {
+            return Finder.FindObjectsOfType<GameButton>().Select(i => i.gameObject).Distinct().ToArray();
+        }
+
+        private static TweenPanel PanelOf(Transform transform)
+        {
+            for (var t = transform; t != null; t = t.parent)
+                if (t.GetComponent<TweenPanel>() != null) return t.GetComponent<TweenPanel>();
+            return null;
+        }
+
+        /// <summary>
+        /// One line, without the colour markup.
+        /// </summary>
+        private static string Flat(string text)
+        {
+            return Regex.Replace(text, @"\[([0-9a-fA-F]{6}|-)\]", string.Empty).Replace("\r", string.Empty).Replace("\n", " / ");
+        }
+    }
+}
