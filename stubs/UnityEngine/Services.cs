@@ -76,12 +76,12 @@ namespace UnityEngine
 
         public void Play()
         {
-            Console.WriteLine("Music: {0}{1}, volume {2}", clip.name, loop ? ", looped" : string.Empty, volume);
+            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "Music: {0}{1}, volume {2}", clip.name, loop ? ", looped" : string.Empty, volume));
         }
 
         public void PlayOneShot(AudioClip oneShot)
         {
-            Console.WriteLine("Sound: {0}, volume {1}", oneShot.name, volume);
+            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "Sound: {0}, volume {1}", oneShot.name, volume));
         }
     }
 
