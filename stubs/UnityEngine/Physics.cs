@@ -150,6 +150,7 @@ namespace UnityEngine
     public static class Physics
     {
         private const int Iterations = 4;
+        private const float Friction = 0.6f;
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
         private static HashSet<Tuple<Collider, Collider>> _touching = new HashSet<Tuple<Collider, Collider>>();
 
@@ -218,9 +219,13 @@ namespace UnityEngine
                     var vb = ib > 0 ? bodies[j].velocity : Vector3.zero;
                     var approach = Vector3.Dot(vb - va, normal);
                     if (approach >= 0) continue;
+                    // The push stops the approach; friction takes up to Friction times as much off
+                    // the sliding.
                     var impulse = -approach / (ia + ib);
-                    if (ia > 0) bodies[i].velocity = va - normal * impulse * ia;
-                    if (ib > 0) bodies[j].velocity = vb + normal * impulse * ib;
+                    var slide = vb - va - normal * approach;
+                    var push = normal * impulse + slide.normalized * -Math.Min(slide.magnitude / (ia + ib), Friction * impulse);
+                    if (ia > 0) bodies[i].velocity = va - push * ia;
+                    if (ib > 0) bodies[j].velocity = vb + push * ib;
                 }
             }
             for (var i = 0; i < n; i++)
