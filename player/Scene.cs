@@ -235,7 +235,7 @@ namespace Player
                 var magnet = BubblePrefab(fruit, BubbleAbility.Magneto);
                 var magneto = magnet.AddComponent<BubbleMagneto>();
                 magneto.BubbleType = fruit;
-                magneto.Power = 10;
+                magneto.Power = 50;
                 Node("Light", magnet.transform).AddComponent<Light>();
                 Node("Halo", magnet.transform).AddComponent<Halo>();
                 Host.Register("Prefabs/Bubbles/Magneto" + fruit, magnet);
@@ -271,7 +271,7 @@ namespace Player
             var bubble = go.AddComponent<Bubble>();
             bubble.Type = type;
             bubble.Ability = ability;
-            go.AddComponent<Rigidbody>();
+            go.AddComponent<Rigidbody>().drag = 1;
             go.AddComponent<SphereCollider>();
             bubble.Shell = Node("Shell", go.transform).transform;
             return go;

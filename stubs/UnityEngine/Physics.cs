@@ -19,6 +19,7 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public float mass = 1;
+        public float drag;
         public Vector3 velocity;
         public RigidbodyConstraints constraints;
         [NonSerialized] internal Vector3 Force;
@@ -187,7 +188,7 @@ namespace UnityEngine
             var inverseMasses = colliders.Select(i => i.InverseMass).ToArray();
             foreach (var body in bodies.Where(i => (object)i != null && i.Moves).Distinct())
             {
-                body.velocity += (gravity + body.Force / Math.Max(body.mass, 0.001f)) * dt;
+                body.velocity = (body.velocity + (gravity + body.Force / Math.Max(body.mass, 0.001f)) * dt) * Math.Max(0, 1 - body.drag * dt);
                 body.transform.position += body.velocity * dt;
                 body.Force = Vector3.zero;
             }
