@@ -151,11 +151,6 @@ namespace UnityEngine
 
         public Quaternion inverse { get { return new Quaternion(-x, -y, -z, w); } }
 
-        /// <summary>
-        /// The angle about z in degrees, for the flat scene of the game.
-        /// </summary>
-        public float zAngle { get { return (float)(2 * Math.Atan2(z, w) * 180 / Math.PI); } }
-
         public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
         {
             var dot = a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
@@ -222,7 +217,6 @@ namespace UnityEngine
         public const float Infinity = float.PositiveInfinity;
 
         public static float Max(float a, float b) { return Math.Max(a, b); }
-        public static int Max(int a, int b) { return Math.Max(a, b); }
         public static float Min(float a, float b) { return Math.Min(a, b); }
         public static int Min(int a, int b) { return Math.Min(a, b); }
         public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
