@@ -272,14 +272,19 @@ public class JobTests : IDisposable
     }
 
     [Fact]
-    public void AnErrorOpensTheDialogWhoseYesMailsTheReportAndQuits()
+    public void AnErrorOpensTheDialogWhoseNoQuitsAndYesMailsTheReportFirst()
     {
         try
         {
             Play.Key(KeyCode.T);
             Assert.Equal(GameState.Error, Play.Game.State);
             Assert.StartsWith("[ConfirmPanel] \"Something went wrong. Send a report?\"", Play.Screen);
-            var output = Play.Press("YesButton");
+            var output = Play.Press("NoButton");
+            Assert.Contains("Application.Quit", output);
+            Assert.DoesNotContain("mailto:", output);
+
+            Play.Key(KeyCode.T);
+            output = Play.Press("YesButton");
             Assert.Contains("Open URL: mailto:?subject=Exception&body=System.ApplicationException%3A%20Test%20exception", output);
             Assert.Contains("SystemInfo%3A%20operatingSystem%3D", output);
             Assert.Contains("Application.Quit", output);

@@ -156,7 +156,7 @@ public class LevelTests : IDisposable
         Play.StartLevel(LevelId.Decay);
         Play.EmptyField();
         Play.Place(BubbleType.Grape, 7, 0.5f);
-        var large = new[] { Play.Place(BubbleType.Lemon, 2, 0.7f), Play.Place(BubbleType.Lemon, 3.3f, 0.7f) };
+        var large = new[] { Play.Place(BubbleType.Lemon, 2, 0.7f), Play.Place(BubbleType.Lemon, 3.3f, 0.7f), Play.Place(BubbleType.Lemon, 4.6f, 0.7f) };
         foreach (var bubble in large) bubble.Size = 1.4f;
         Play.Tap(2, 0.7f);
         Play.Wait(0.2f);
