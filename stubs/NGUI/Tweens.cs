@@ -108,11 +108,18 @@ public class TweenColor : UITweener
 
 	private Color Value
 	{
-		get { return Widget != null ? Widget.color : GetComponent<Light>() != null ? GetComponent<Light>().color : Color.white; }
+		get
+		{
+			var widget = Widget;
+			var light = GetComponent<Light>();
+			return widget != null ? widget.color : light != null ? light.color : Color.white;
+		}
 		set
 		{
-			if (Widget != null) Widget.color = value;
-			else if (GetComponent<Light>() != null) GetComponent<Light>().color = value;
+			var widget = Widget;
+			var light = GetComponent<Light>();
+			if (widget != null) widget.color = value;
+			else if (light != null) light.color = value;
 		}
 	}
 
