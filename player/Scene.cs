@@ -29,7 +29,7 @@ namespace Player
         {
             BuildPrefabs();
 
-            var mainCamera = Node("MainCamera", null, 4, 6).AddComponent<Camera>();
+            var mainCamera = Node("MainCamera", null).AddComponent<Camera>();
             mainCamera.transform.localPosition = new Vector3(4, 6, -10);
             var uiCamera = Node("Camera", null).AddComponent<Camera>();
             uiCamera.transform.localPosition = new Vector3(0, 0, -10);
