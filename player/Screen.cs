@@ -1,7 +1,7 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text;
-using System.Text.RegularExpressions;
 using Assets.Scripts.Helpers;
 using UnityEngine;
 
@@ -18,11 +18,11 @@ namespace Player
             var text = new StringBuilder();
             foreach (var panel in Finder.FindObjectsOfType<TweenPanel>().Where(i => i.Displayed))
             {
-                text.AppendFormat("[{0}]", panel.name);
+                text.AppendFormat("[{0}{1}]", panel.name, Marks(panel.gameObject));
                 foreach (var label in panel.GetComponentsInChildren<UILabel>().Where(i => PanelOf(i.transform) == panel && i.text != string.Empty))
                     text.AppendFormat(" \"{0}\"", Flat(label.text));
                 foreach (var button in Buttons().Where(i => PanelOf(i.transform) == panel))
-                    text.AppendFormat(" <{0}{1}>", button.name, button.GetComponent<UIButton>() == null || button.GetComponent<UIButton>().isEnabled ? string.Empty : " locked");
+                    text.AppendFormat(" <{0}{1}{2}>", button.name, Marks(button), button.GetComponent<UIButton>() == null || button.GetComponent<UIButton>().isEnabled ? string.Empty : " locked");
                 text.AppendLine();
             }
             foreach (var label in Finder.FindObjectsOfType<UILabel>().Where(i => PanelOf(i.transform) == null))
@@ -34,7 +34,7 @@ namespace Player
         {
             var text = new StringBuilder();
             foreach (var bubble in Game.Pool)
-                text.AppendFormat("{0} {1} {2}{3}", bubble.Type, bubble.Ability, (Vector2)bubble.transform.position, Environment.NewLine);
+                text.AppendFormat(CultureInfo.InvariantCulture, "{0} {1} ({2:0.00}, {3:0.00}){4}", bubble.Type, bubble.Ability, bubble.transform.position.x, bubble.transform.position.y, Environment.NewLine);
             return text.AppendFormat("{0} bubbles{1}", Game.Pool.Count, Environment.NewLine).ToString();
         }
 
@@ -74,11 +74,24 @@ namespace Player
         }
 
         /// <summary>
-        /// One line, without the colour markup.
+        /// How many of its own stars are gold, and for a level button whether the game made its
+        /// background green: the current level.
+        /// </summary>
+        private static string Marks(GameObject go)
+        {
+            var sprites = go.GetComponentsInChildren<UISprite>().Where(i => i.transform.parent == go.transform).ToList();
+            var stars = sprites.Where(i => i.name.StartsWith("Star")).ToList();
+            if (stars.Count == 0) return string.Empty;
+            var current = sprites.Any(i => i.name == "Background" && i.color.Equals(GameColor.Green));
+            return string.Format(" {0}/{1} stars{2}", stars.Count(i => i.spriteName == "StarGold"), stars.Count, current ? " current" : string.Empty);
+        }
+
+        /// <summary>
+        /// One line, with the colour markup kept.
         /// </summary>
         private static string Flat(string text)
         {
-            return Regex.Replace(text, @"\[([0-9a-fA-F]{6}|-)\]", string.Empty).Replace("\r", string.Empty).Replace("\n", " / ");
+            return text.Replace("\r", string.Empty).Replace("\n", " / ");
         }
     }
 }

@@ -80,9 +80,8 @@ public class JobTests : IDisposable
         Play.Wait(0.5f);
 
         var screen = Play.Screen;
-        Assert.True(screen.IndexOf("<NarrowLevelButton>") < screen.IndexOf("<EasyLevelButton>"));
-        Assert.Contains("<TimerLevelButton>", screen);
-        Assert.Contains("<RandomSizeLevelButton locked>", screen);
+        Assert.Contains("<NarrowLevelButton 0/3 stars> <EasyLevelButton 2/3 stars> <TimerLevelButton 0/3 stars current>", screen);
+        Assert.Contains("<RandomSizeLevelButton 0/3 stars locked>", screen);
         var panel = Play.Find<PanelManager>().LevelPanel.transform;
         Assert.Equal(new Vector3(-140, 210), panel.FindChild("RandomSizeLevelButton").localPosition);
         Assert.Equal(GameColor.Green, Sprite(panel.FindChild("TimerLevelButton"), "Background").color);
@@ -127,7 +126,7 @@ public class JobTests : IDisposable
 
         Assert.Equal(2, Profile.Progress);
         Assert.Contains("Easy:152", File.ReadAllText(ProfileFile));
-        Assert.Contains("[ScorePanel] \"#1\" \"152\" \"Menu\" \"Replay\" \"Rate\"", Play.Screen);
+        Assert.Contains("[ScorePanel 1/3 stars] \"[00ff00]#1[-]\" \"[00ff00]152[-]\" \"Menu\" \"Replay\" \"Rate\"", Play.Screen);
         Assert.Equal("StarGold", Sprite(Play.Find<PanelManager>().ScorePanel, "Star1").spriteName);
         Assert.Equal("StarSilver", Sprite(Play.Find<PanelManager>().ScorePanel, "Star2").spriteName);
         var monsters = Play.Find<MonstersManager>().Panels.Single(i => i.Displayed).GetComponentInChildren<UILabel>().text;
@@ -167,7 +166,7 @@ public class JobTests : IDisposable
         Assert.Equal(positions, Game.Pool.Select(i => i.transform.position));
 
         Play.Press("ShowScoresButton");
-        Assert.StartsWith("[ScorePanel] \"-\" \"-\" \"Exit\" <ExitScoresButton>", Play.Screen);
+        Assert.StartsWith("[ScorePanel 0/3 stars] \"-\" \"-\" \"Exit\" <ExitScoresButton>", Play.Screen);
         Play.Press("ExitScoresButton");
         Play.Press("ContinueButton");
         Assert.StartsWith("[GamePanel]", Play.Screen);
