@@ -189,6 +189,9 @@ namespace Player
                     water.WaterCube = Node("WaterCube", water.transform, 4, 0).transform;
                     water.WaterCube.localScale = new Vector3(8, 6, 1);
                     break;
+                case LevelId.Decay:
+                    level.BubblesPerformanceLimit = 64;
+                    break;
                 case LevelId.Mixer:
                     Paddle("Paddle", t);
                     break;
