@@ -79,10 +79,10 @@ namespace Player
         /// </summary>
         private static string Marks(GameObject go)
         {
-            var sprites = go.GetComponentsInChildren<UISprite>().Where(i => i.transform.parent == go.transform).ToList();
-            var stars = sprites.Where(i => i.name.StartsWith("Star")).ToList();
+            var stars = go.GetComponentsInChildren<UISprite>().Where(i => i.transform.parent == go.transform && i.name.StartsWith("Star")).ToList();
             if (stars.Count == 0) return string.Empty;
-            var current = sprites.Any(i => i.name == "Background" && i.color.Equals(GameColor.Green));
+            var button = go.GetComponent<GameButton>();
+            var current = button != null && button.Background.color.Equals(GameColor.Green);
             return string.Format(" {0}/{1} stars{2}", stars.Count(i => i.spriteName == "StarGold"), stars.Count, current ? " current" : string.Empty);
         }
 
