@@ -527,10 +527,12 @@ public class Game : Engine
             InterfaceManager.UpdateScore();
             InterfaceManager.UpdateTargetScore();
         }
-        DestroyBubbles(burstPool, true, actionScoreData.Explosion);
-
+        // Decay's children join Pool before the burst, so bursting the last group leaves them in
+        // play rather than ending the round.
         if (ActiveLevel.Id == LevelId.Decay)
             DecayBubbles(burstPool);
+
+        DestroyBubbles(burstPool, true, actionScoreData.Explosion);
     }
 
     private static void Boom(Component bubble, float force)

@@ -155,18 +155,20 @@ public class LevelTests : IDisposable
     {
         Play.StartLevel(LevelId.Decay);
         Play.EmptyField();
-        Play.Place(BubbleType.Grape, 7, 0.5f);
         var large = new[] { Play.Place(BubbleType.Lemon, 2, 0.7f), Play.Place(BubbleType.Lemon, 3.3f, 0.7f), Play.Place(BubbleType.Lemon, 4.6f, 0.7f) };
         foreach (var bubble in large) bubble.Size = 1.4f;
+        // The last group on the field: its children keep the round going.
         Play.Tap(2, 0.7f);
         Play.Wait(0.2f);
+        Assert.Equal(GameState.Running, Play.Game.State);
         Assert.Contains(Game.Pool, i => Math.Abs(i.Size - 1.15f) < 0.001f);
 
-        foreach (var bubble in Game.Pool.Where(i => i.Type != BubbleType.Grape).ToList())
+        foreach (var bubble in Game.Pool.ToList())
         {
             Game.Pool.Remove(bubble);
             bubble.gameObject.SetActive(false);
         }
+        Play.Place(BubbleType.Grape, 7, 0.5f);
         var small = new[] { Play.Place(BubbleType.Lemon, 2, 0.4f), Play.Place(BubbleType.Lemon, 2.7f, 0.4f) };
         foreach (var bubble in small) bubble.Size = 0.65f;
         Play.Tap(2, 0.4f);
