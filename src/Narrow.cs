@@ -9,10 +9,13 @@ public class Narrow : Default
 	public GameObject LeftSphere;
 	public GameObject RightSphere;
 
+	private bool _activated;
+
 	public override void ActivateExtension(bool activate)
 	{
 		base.ActivateExtension(activate);
-		if (activate) TaskScheduler.CreateTask(() => Enabled = true, DefaultDelay);
+		_activated = activate;
+		if (activate) TaskScheduler.CreateTask(() => Enabled = _activated, DefaultDelay);
 		else Enabled = false;
 	}
 

@@ -115,6 +115,13 @@ public class LevelTests : IDisposable
         Assert.Contains("Time bubbles hold the jaws!", Play.Screen);
         Play.Wait(31);
         Assert.InRange(Child("LeftPart").localPosition.x, -0.2f, 0.2f);
+
+        var jaws = (Jaws)Play.Game.ActiveLevel;
+        jaws.Active = true;
+        Play.Wait(0.1f);
+        jaws.Active = false;
+        Play.Wait(0.15f);
+        Assert.False(jaws.LeftPart.activeSelf);
     }
 
     [Fact]
