@@ -291,11 +291,11 @@ public class Game : Engine
     /// Used when the raycast misses. It picks the bubble nearest the touch if it lies within 0.75
     /// of that bubble's scale. This sorts Pool in place by distance.
     /// </summary>
-    static bool CrookedFingerFix(ref Transform hit)
+    static bool CrookedFingerFix(Vector3 position, ref Transform hit)
     {
         if (Pool == null || Pool.Count == 0)
             return false;
-        var touchPosition = (Vector2)CameraHelper.Current.ScreenToWorldPoint(Input.mousePosition);
+        var touchPosition = (Vector2)CameraHelper.Current.ScreenToWorldPoint(position);
         Pool.Sort((x, y) => Vector2.Distance(x.transform.position, touchPosition).CompareTo(Vector2.Distance(y.transform.position, touchPosition)));
         var bubble = Pool[0];
         if (Vector2.Distance(bubble.transform.position, (Vector3)touchPosition) > 0.75f * bubble.transform.localScale.x)
@@ -376,7 +376,9 @@ public class Game : Engine
 
     public void CreateBubble()
     {
-        if (Engine.Game.State != GameState.Running)
+        // The total is checked again here, since refills requested before earlier ones have run
+        // all saw the same created count.
+        if (Engine.Game.State != GameState.Running || GameData.BubblesCreated >= ActiveLevel.BubblesInGame)
             return;
         var index = DefineBubbleIndex();
         var type = ActiveLevel.Bubbles[index];
@@ -509,7 +511,7 @@ public class Game : Engine
     private void TouchMade(Vector3 position)
     {
         var hit = RaycastHelper.GetHitedTransform(position);
-        if (hit == null && !CrookedFingerFix(ref hit))
+        if (hit == null && !CrookedFingerFix(position, ref hit))
             return;
         var bubble = hit.GetComponent<Bubble>();
         // Stone bubbles cannot be tapped. The Pool check ignores bubbles already burst but not yet
