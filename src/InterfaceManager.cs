@@ -173,7 +173,7 @@ public class InterfaceManager : Engine
 
         foreach (var i in ScoreBackgrounds)
         {
-            i.color = levelPassed ? GameColor.Green : GameColor.Red - ColorHelper.GetColor(0, 0, 0, 120);
+            i.color = (levelPassed ? GameColor.Green : GameColor.Red) - ColorHelper.GetColor(0, 0, 0, 120);
         }
 
         // Stars animate only for a pass that equals or beats the top score after sorting.
@@ -342,8 +342,9 @@ public class InterfaceManager : Engine
     {
         PanelManager.ShowPanel(IngamePanel.Game);
         Resume();
-        // Delays the Running state by 0.2 s so the press that resumed is not taken as game input.
-        TaskScheduler.CreateTask(() => { Game.State = GameState.Running; }, 0.2f);
+        // Delays the Running state by 0.2 s so the press that resumed is not taken as game input. A
+        // round paused again and then aborted or restarted meanwhile is left as it is.
+        TaskScheduler.CreateTask(() => { if (Game.State == GameState.Paused) Game.State = GameState.Running; }, 0.2f);
     }
 
     public void ShowSettings()
