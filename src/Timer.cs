@@ -61,6 +61,8 @@ public class Timer : Engine {
             TweenRepeat.B = () => TweenColor.Begin(TimerSprite.gameObject, TweenRepeat.Delay, Color.red);
             TweenRepeat.StartTweenRepeat();
         } else {
+            // A time bonus that lifts the time back over a quarter ends the flash.
+            if (timeLeft >= Game.Timeout / 4) TweenRepeat.StopTweenRepeat();
             TimerSprite.color = color;
         }
     }
@@ -102,11 +104,12 @@ public class TweenRepeat : MonoBehaviour {
     }
     public void StopTweenRepeat() {
         Enabled = false;
+        StopAllCoroutines();
     }
 
     /// <summary>
-    /// Each step waits Delay, runs one action, then schedules the other one. Clearing Enabled ends
-    /// the chain at its next wake-up.
+    /// Each step waits Delay, runs one action, then schedules the other one. StopTweenRepeat ends
+    /// the chain at once, so a flash started again runs one chain only.
     /// </summary>
     IEnumerator Repeats(Action a, Action b) {
         yield return new WaitForSeconds(Delay);

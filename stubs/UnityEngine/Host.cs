@@ -68,7 +68,7 @@ namespace UnityEngine
 
             foreach (var routine in Routines.Where(i => i.WakeTime <= Time.time && i.Frame < _frameCount).ToList())
             {
-                Routines.Remove(routine);
+                if (!Routines.Remove(routine)) continue;
                 if (routine.Owner != null && routine.Owner.gameObject.activeInHierarchy) Step(routine);
             }
             foreach (var pair in Destroys.Where(i => i.Value <= Time.time).ToList())
@@ -183,6 +183,11 @@ namespace UnityEngine
         internal static void StopRoutines(GameObject go)
         {
             Routines.RemoveAll(i => i.Owner.destroyed || i.Owner.transform.IsChildOf(go.transform));
+        }
+
+        internal static void StopRoutines(MonoBehaviour owner)
+        {
+            Routines.RemoveAll(i => i.Owner == owner);
         }
 
         internal static void ScheduleDestroy(Object obj, float delay)

@@ -160,6 +160,11 @@ namespace UnityEngine
         {
             Host.StartRoutine(this, routine);
         }
+
+        public void StopAllCoroutines()
+        {
+            Host.StopRoutines(this);
+        }
     }
 
     public sealed class WaitForSeconds
