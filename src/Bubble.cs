@@ -27,7 +27,7 @@ public class Bubble : MonoBehaviour, IDisposable {
 
     public void Update()
     {
-        if (Shell != null) Shell.transform.rotation = Quaternion.Euler(0, 0, -transform.rotation.z);
+        if (Shell != null) Shell.transform.rotation = Quaternion.Euler(0, 0, -transform.rotation.eulerAngles.z);
     }
 
     /// <summary>

@@ -151,6 +151,25 @@ namespace UnityEngine
 
         public Quaternion inverse { get { return new Quaternion(-x, -y, -z, w); } }
 
+        /// <summary>
+        /// Degrees from 0 to 360, the angles that Euler turns back into this rotation.
+        /// </summary>
+        public Vector3 eulerAngles
+        {
+            get
+            {
+                var ex = Math.Asin(Math.Max(-1, Math.Min(1, 2 * (w * x - y * z))));
+                var ey = Math.Atan2(2 * (x * z + w * y), 1 - 2 * (x * x + y * y));
+                var ez = Math.Atan2(2 * (x * y + w * z), 1 - 2 * (x * x + z * z));
+                return new Vector3(Degrees(ex), Degrees(ey), Degrees(ez));
+            }
+        }
+
+        private static float Degrees(double radians)
+        {
+            return (float)((radians * 180 / Math.PI + 360) % 360);
+        }
+
         public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
         {
             var dot = a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
