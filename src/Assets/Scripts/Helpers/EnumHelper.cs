@@ -98,7 +98,7 @@ namespace Assets.Scripts.Helpers {
             case Brightness.Brightness0:
                 return 0.25f;
             case Brightness.Brightness25:
-                return 0.325f;
+                return 0.375f;
             case Brightness.Brightness50:
                 return 0.5f;
             case Brightness.Brightness75:
