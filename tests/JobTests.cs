@@ -68,6 +68,11 @@ public class JobTests : IDisposable
             System.Globalization.CultureInfo.CurrentUICulture = new System.Globalization.CultureInfo("en-US");
             setLanguage.Invoke(null, null);
         }
+
+        var label = new GameObject("Label").AddComponent<UILabel>();
+        label.SetLocalizedText("%low% / %high%");
+        Assert.Equal("Low / High", label.text);
+        UnityEngine.Object.Destroy(label.gameObject);
     }
 
     [Fact]

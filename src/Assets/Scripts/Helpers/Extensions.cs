@@ -14,7 +14,7 @@ namespace Assets.Scripts.Helpers
             // Captured before the text is assigned so it can be put back afterwards.
             var localScale = label.transform.localScale;
 
-            var regex = new Regex("%.+%");
+            var regex = new Regex("%.+?%");
             var matches = regex.Matches(text);
 
             // Each match, with its % signs, is the key passed to Localize, and every occurrence of
