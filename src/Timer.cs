@@ -62,7 +62,7 @@ public class Timer : Engine {
             TweenRepeat.StartTweenRepeat();
         } else {
             // A time bonus that lifts the time back over a quarter ends the flash.
-            if (timeLeft >= Game.Timeout / 4) TweenRepeat.StopTweenRepeat();
+            if (TweenRepeat.Enabled && timeLeft >= Game.Timeout / 4) TweenRepeat.StopTweenRepeat();
             TimerSprite.color = color;
         }
     }
