@@ -24,7 +24,7 @@ public class PanelManager : Engine
 
 	public void Start()
 	{
-		SwithDarkness(true);
+		SwitchDarkness(true);
 	}
 
 	public void Update() 
@@ -126,37 +126,37 @@ public class PanelManager : Engine
 		switch (panel)
 		{
 			case IngamePanel.Splash:
-				SwithDarkness(true);
+				SwitchDarkness(true);
 				panelList.Add(SplashPanel);
 				break;
 			case IngamePanel.Start :
-				SwithDarkness(true);
+				SwitchDarkness(true);
 				panelList.Add(StartPanel);
 				break;
 			case IngamePanel.Settings:
-				SwithDarkness(true);
+				SwitchDarkness(true);
 				panelList.Add(SettingsPanel);
 				// Settings is always shown together with the WaterflamePanel.
 				panelList.Add(WaterflamePanel);
 				break;
 			case IngamePanel.Levels :
-				SwithDarkness(true);
+				SwitchDarkness(true);
 				panelList.Add(LevelPanel);
 				break;
 			case IngamePanel.Game :
-				SwithDarkness(false);
+				SwitchDarkness(false);
 				panelList.Add(GamePanel);
 				break;
 			case IngamePanel.Pause :
-				SwithDarkness(true);
+				SwitchDarkness(true);
 				panelList.Add(PausePanel);
 				break;
 			case IngamePanel.Score :
-				SwithDarkness(false);
+				SwitchDarkness(false);
 				panelList.Add(ScorePanel);
 				break;
 			case IngamePanel.Confirm :
-				SwithDarkness(true);
+				SwitchDarkness(true);
 				panelList.Add(ConfirmPanel);
 				break;
 			default:
@@ -168,12 +168,11 @@ public class PanelManager : Engine
 		HidePanels(immediately, hidePanels);
 		foreach (var p in panelList)
 		{
-			var panel1 = p;
-			panel1.gameObject.SetActive(true);
-			panel1.Show(immediately ? 0 : panel1.DefaultTimeout);
+			p.gameObject.SetActive(true);
+			p.Show(immediately ? 0 : p.DefaultTimeout);
 			// Labels are localized again on every show, so text set while the panel was hidden
 			// picks up the current language.
-			panel1.GetComponentsInChildren<UILabel>().ToList().ForEach(i => i.SetLocalizedText(i.text));
+			p.GetComponentsInChildren<UILabel>().ToList().ForEach(i => i.SetLocalizedText(i.text));
 		}
 
 		// Monsters
@@ -208,16 +207,15 @@ public class PanelManager : Engine
 	{
 		foreach (var panel in panels.Where(i => i.Displayed))
 		{
-			var panel1 = panel;
-			panel.Hide(immediately ? 0 : panel1.DefaultTimeout);
+			panel.Hide(immediately ? 0 : panel.DefaultTimeout);
 			TaskScheduler.CreateTask(() =>
 			{
-				if (!panel1.Displayed) panel1.gameObject.SetActive(false);
-			}, immediately ? 0 : panel1.DefaultTimeout);
+				if (!panel.Displayed) panel.gameObject.SetActive(false);
+			}, immediately ? 0 : panel.DefaultTimeout);
 		}
 	}
 
-	private void SwithDarkness(bool darkness)
+	private void SwitchDarkness(bool darkness)
 	{
 		// A 0.2 s fade of the Darkness overlay to alpha 220/255 (about 86%) or to fully
 		// transparent.
