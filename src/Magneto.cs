@@ -1,7 +1,6 @@
 using Assets.Scripts.Enums;
 using Assets.Scripts.Helpers;
 using UnityEngine;
-using Rigidbody = UnityEngine.Rigidbody;
 
 /// <summary>
 /// Creates one fixed red magnet and one fixed blue magnet each time the level is activated.
@@ -19,24 +18,18 @@ public class Magneto : Default
 		var red = PrefabsHelper.InstantiateBubble(BubbleType.Strawberry, BubbleAbility.Magneto);
 		var blue = PrefabsHelper.InstantiateBubble(BubbleType.Blueberry, BubbleAbility.Magneto);
 
-		var transform1 = red.transform;
-		var transform2 = transform;
-		blue.transform.parent = transform2;
-		transform1.parent = transform2;
+		blue.transform.parent = transform;
+		red.transform.parent = transform;
 
 		red.transform.localPosition = new Vector2(2, 8);
 		blue.transform.localPosition = new Vector2(6, 4);
 
-		var blukey = blue.transform;
-		var vector3 = 2 * Vector3.one;
-		blukey.localScale = vector3;
-		transform1.localScale = vector3;
+		blue.transform.localScale = 2 * Vector3.one;
+		red.transform.localScale = 2 * Vector3.one;
 
-		Rigidbody redBody = red.rigidbody;
 		// Freezing the position keeps both magnets pinned while they pull on the other bubbles.
-		RigidbodyConstraints redConstraint = RigidbodyConstraints.FreezePosition;
-		blue.rigidbody.constraints = redConstraint;
-		redBody.constraints = redConstraint;
+		blue.rigidbody.constraints = RigidbodyConstraints.FreezePosition;
+		red.rigidbody.constraints = RigidbodyConstraints.FreezePosition;
 
 		// The ability is changed after instantiation, so the bubbles are built as magnets but then
 		// carry Ruby and Sapphire.
