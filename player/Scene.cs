@@ -153,7 +153,7 @@ namespace Player
                     jaws.LeftPart = Box("LeftPart", t, -1, 6, 2, 12).gameObject;
                     jaws.RightPart = Box("RightPart", t, 9, 6, 2, 12).gameObject;
                     jaws.LeftPartStartPosition = new Vector3(-1, 6);
-                    jaws.LeftEndStartPosition = new Vector3(1, 6);
+                    jaws.LeftPartEndPosition = new Vector3(1, 6);
                     jaws.RightPartStartPosition = new Vector3(9, 6);
                     jaws.RightPartEndPosition = new Vector3(7, 6);
                     break;

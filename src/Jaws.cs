@@ -10,7 +10,7 @@ public class Jaws : Default
 	public GameObject RightPart;
 
 	public Vector3 LeftPartStartPosition;
-	public Vector3 LeftEndStartPosition;
+	public Vector3 LeftPartEndPosition;
 
 	public Vector3 RightPartStartPosition;
 	public Vector3 RightPartEndPosition;
@@ -48,7 +48,7 @@ public class Jaws : Default
 
 		// Linear interpolation: at percent 0.5 each part sits halfway between its start and end
 		// positions.
-		TweenPosition.Begin(LeftPart, 1, LeftPartStartPosition + (LeftEndStartPosition - LeftPartStartPosition) * percent);
+		TweenPosition.Begin(LeftPart, 1, LeftPartStartPosition + (LeftPartEndPosition - LeftPartStartPosition) * percent);
 		TweenPosition.Begin(RightPart, 1, RightPartStartPosition + (RightPartEndPosition - RightPartStartPosition) * percent);
 	}
 
