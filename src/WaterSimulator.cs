@@ -26,10 +26,9 @@ public class WaterSimulator : MonoBehaviour {
             if (h <= 0) { continue; }
             // Limited to the diameter, where the bubble is fully submerged.
             h = Math.Min(h, 2 * r);
-            var density = WaterDensity;
-            var sphereSegmentVolume = CalcSpehereSegmentVolume(r, h);
+            var sphereSegmentVolume = CalcSphereSegmentVolume(r, h);
             // Buoyancy equals the weight of the displaced water.
-            var force = density * 9.8f * sphereSegmentVolume;
+            var force = WaterDensity * 9.8f * sphereSegmentVolume;
 
             bubble.gameObject.rigidbody.AddForce(new Vector3(0, force, 0));
             volume += sphereSegmentVolume;
@@ -38,7 +37,7 @@ public class WaterSimulator : MonoBehaviour {
         SetWaterLevel(volume/8);
     }
 
-    private static float CalcSpehereSegmentVolume(float r, float h) {
+    private static float CalcSphereSegmentVolume(float r, float h) {
         return Mathf.PI / 3 * Mathf.Pow(h, 2) * (3 * r - h);
     }
 
