@@ -112,7 +112,7 @@ public class Game : Engine
 
     #endregion
 
-    #region Contol
+    #region Control
 
     public void StartGame(LevelId id)
     {
@@ -298,7 +298,7 @@ public class Game : Engine
         var touchPosition = (Vector2)CameraHelper.Current.ScreenToWorldPoint(position);
         Pool.Sort((x, y) => Vector2.Distance(x.transform.position, touchPosition).CompareTo(Vector2.Distance(y.transform.position, touchPosition)));
         var bubble = Pool[0];
-        if (Vector2.Distance(bubble.transform.position, (Vector3)touchPosition) > 0.75f * bubble.transform.localScale.x)
+        if (Vector2.Distance(bubble.transform.position, touchPosition) > 0.75f * bubble.transform.localScale.x)
             return false;
         hit = bubble.transform;
         return true;
@@ -348,11 +348,11 @@ public class Game : Engine
         {
             _bubbleDropPositions = new List<Vector2>();
             var decaying = ActiveLevel.Id == LevelId.Decay;
-            var multilier = decaying ? 2 : 1;
+            var step = decaying ? 2 : 1;
             var offset = decaying ? 1f : 0.5f;
-            for (var i = 0; i < 8; i += multilier)
+            for (var i = 0; i < 8; i += step)
             {
-                for (var j = 0; j < 32; j += multilier)
+                for (var j = 0; j < 32; j += step)
                 {
                     var xDiff = new Vector2(_random.Next(-100, 100) / 1000f, 0);
                     _bubbleDropPositions.Add(new Vector2(i + offset, j + 16) + xDiff);
@@ -575,10 +575,10 @@ public class Game : Engine
                     neighborBuffer.Add(neighbor);
             }
             if (neighborBuffer.Any())
-                foreach (var quel in neighborBuffer)
+                foreach (var neighbor in neighborBuffer)
                 {
-                    burstPool.Add(quel);
-                    Pool.Remove(quel);
+                    burstPool.Add(neighbor);
+                    Pool.Remove(neighbor);
                 }
             if (currentElement == burstPool.Count - 1)
                 break;
@@ -696,18 +696,18 @@ public class Game : Engine
         if (burstPool.Count <= 4)
             return false;
         const int normal = 90;
-        float treshold;
+        float threshold;
         switch (burstPool[0].Type)
         {
-            case BubbleType.Strawberry: treshold = normal; break;
+            case BubbleType.Strawberry: threshold = normal; break;
             case BubbleType.Lemon:
-            case BubbleType.Orange: treshold = 75f; break;
-            case BubbleType.Grape: treshold = 55f; break;
-            case BubbleType.Blueberry: treshold = 30f; break;
-            default: treshold = 0f; break;
+            case BubbleType.Orange: threshold = 75f; break;
+            case BubbleType.Grape: threshold = 55f; break;
+            case BubbleType.Blueberry: threshold = 30f; break;
+            default: threshold = 0f; break;
         }
         var randVal = _random.Next(0, 100);
-        return randVal < treshold * burstPool.Count / 10;
+        return randVal < threshold * burstPool.Count / 10;
     }
 
     /// <summary>
