@@ -27,7 +27,7 @@ public class LightSwitch : Engine
 	public void FixedUpdate()
 	{
 		// A _timer near zero means it has never switched, so the first step switches immediately.
-		if (Time.time - _timer <= _randomDelay && Math.Abs(_timer) >= 0.001f) return;
+		if (Time.time - _timer <= _randomDelay && Math.Abs(_timer) >= Settings.Epsilon) return;
 		Switch();
 		_timer = Time.time;
 		// The next delay is between 1.0 and 2.4 s (Next(10, 25) / 10).
