@@ -44,7 +44,7 @@ namespace Assets.Scripts
 
         private static string ProfilePath
         {
-            get { return Path.Combine(Application.persistentDataPath, "ActionBubbles.data"); }
+            get { return Path.Combine(Application.persistentDataPath, Settings.ProfilePath); }
         }
 
         public static void Save()
@@ -75,7 +75,7 @@ namespace Assets.Scripts
             Debug.Log(string.Format("Reading: {0}.", ProfilePath));
             var line = File.ReadAllText(ProfilePath);
 
-            var values = line.Split(Convert.ToChar(";"));
+            var values = line.Split(';');
             Contract.Assert(values.Length >= 5, string.Empty);
 
             // The first five fields must stay in the order ToString writes them.
@@ -89,9 +89,9 @@ namespace Assets.Scripts
             {
                 // Each later field is Level:score,score; an empty score list leaves a field
                 // int.Parse rejects.
-                var highscore = values[i].Split(Convert.ToChar(":"));
+                var highscore = values[i].Split(':');
                 var levelId = (LevelId) Enum.Parse(typeof (LevelId), highscore[0]);
-                var highscores = highscore[1].Split(Convert.ToChar(","))
+                var highscores = highscore[1].Split(',')
                     .Select(j => int.Parse(j)).ToList();
                 // Add throws if a level repeats or is already in Highscores.
                 Highscores.Add(levelId, highscores);
