@@ -25,9 +25,9 @@ public abstract class Engine : UnityEngine.MonoBehaviour {
     /// Looked up on every access rather than cached, so each read costs a scene search and may
     /// return null.
     /// </summary>
-    protected static WaterSimulator WaterSimulator { get { return Assets.Scripts.Helpers.Finder.FindObjectOfType<WaterSimulator>(); } }
-    protected static Timer Timer { get { return Assets.Scripts.Helpers.Finder.FindObjectOfType<Timer>(); } }
-    protected static LightSwitch LightSwitch { get { return Assets.Scripts.Helpers.Finder.FindObjectOfType<LightSwitch>(); } }
+    protected static WaterSimulator WaterSimulator { get { return Finder.FindObjectOfType<WaterSimulator>(); } }
+    protected static Timer Timer { get { return Finder.FindObjectOfType<Timer>(); } }
+    protected static LightSwitch LightSwitch { get { return Finder.FindObjectOfType<LightSwitch>(); } }
 
     /// <summary>
     /// Static and never reset, so a later scene keeps the references found during the first setup.
@@ -40,15 +40,15 @@ public abstract class Engine : UnityEngine.MonoBehaviour {
 
         SetLanguage();
         
-        InterfaceManager = Assets.Scripts.Helpers.Finder.FindObjectOfType<InterfaceManager>();
-        PanelManager = Assets.Scripts.Helpers.Finder.FindObjectOfType<PanelManager>();
-        SettingsManager = Assets.Scripts.Helpers.Finder.FindObjectOfType<SettingsManager>();
-        AudioPlayer = Assets.Scripts.Helpers.Finder.FindObjectOfType<AudioPlayer>();
-        Game = Assets.Scripts.Helpers.Finder.FindObjectOfType<Game>();
-        FpsMonitor = Assets.Scripts.Helpers.Finder.FindObjectOfType<FpsMonitor>();
-        TaskScheduler = Assets.Scripts.Helpers.Finder.FindObjectOfType<TaskScheduler>();
-        MonstersManager = Assets.Scripts.Helpers.Finder.FindObjectOfType<MonstersManager>();
-        Levels = Assets.Scripts.Helpers.Finder.FindObjectsOfType<LevelBase>().ToList();
+        InterfaceManager = Finder.FindObjectOfType<InterfaceManager>();
+        PanelManager = Finder.FindObjectOfType<PanelManager>();
+        SettingsManager = Finder.FindObjectOfType<SettingsManager>();
+        AudioPlayer = Finder.FindObjectOfType<AudioPlayer>();
+        Game = Finder.FindObjectOfType<Game>();
+        FpsMonitor = Finder.FindObjectOfType<FpsMonitor>();
+        TaskScheduler = Finder.FindObjectOfType<TaskScheduler>();
+        MonstersManager = Finder.FindObjectOfType<MonstersManager>();
+        Levels = Finder.FindObjectsOfType<LevelBase>().ToList();
 
         Contract.Assert(InterfaceManager != null);
         Contract.Assert(PanelManager != null);
