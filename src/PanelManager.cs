@@ -29,8 +29,8 @@ public class PanelManager : Engine
 
 	public void Update() 
 	{
-		// Escape (or its mouse equivalent) acts as a back button on every screen.
-		if (!InputHelper.EscapeMouseUp) return;
+		// Escape acts as a back button on every screen.
+		if (!InputHelper.EscapeKeyUp) return;
 		GoBack();
 	}
 

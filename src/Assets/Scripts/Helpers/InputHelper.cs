@@ -5,6 +5,6 @@ namespace Assets.Scripts.Helpers {
         /// <summary>
         /// True only on the frame Escape is released, which on Android is also the back button.
         /// </summary>
-        public static bool EscapeMouseUp { get { return Input.GetKeyUp(KeyCode.Escape); } }
+        public static bool EscapeKeyUp { get { return Input.GetKeyUp(KeyCode.Escape); } }
     }
 }
