@@ -36,9 +36,9 @@ namespace Assets.Scripts.MonoBehaviour
 			// %…% tokens are localization keys.
 			VolumeEffectsButton.GetComponentInChildren<UILabel>().SetLocalizedText(string.Format("%effects%{0}{1}%", Environment.NewLine, 25 * (int)Profile.VolumeEffects));
 			// A muted channel shows its icon faded to alpha 40.
-			VolumeEffectsButton.GetComponentsInChildren<UISprite>().Single(i => i.name == "Icon").color = (int)Profile.VolumeEffects == 0 ? ColorHelper.GetColor(255, 255, 255, 40) : ColorHelper.GetColor(255, 255, 255, 255);
+			VolumeEffectsButton.GetComponentsInChildren<UISprite>().Single(i => i.name == "Icon").color = Profile.VolumeEffects == Enums.Volume.Volume0 ? ColorHelper.GetColor(255, 255, 255, 40) : ColorHelper.GetColor(255, 255, 255, 255);
 			VolumeMusicButton.GetComponentInChildren<UILabel>().SetLocalizedText(string.Format("%music%{0}{1}%", Environment.NewLine, 25 * (int)Profile.VolumeMusic));
-			VolumeMusicButton.GetComponentsInChildren<UISprite>().Single(i => i.name == "Icon").color = (int)Profile.VolumeMusic == 0 ? ColorHelper.GetColor(255, 255, 255, 40) : ColorHelper.GetColor(255, 255, 255, 255);
+			VolumeMusicButton.GetComponentsInChildren<UISprite>().Single(i => i.name == "Icon").color = Profile.VolumeMusic == Enums.Volume.Volume0 ? ColorHelper.GetColor(255, 255, 255, 40) : ColorHelper.GetColor(255, 255, 255, 255);
 			// Builds the key from the lower-cased enum name, so each PhysXQuality value needs a
 			// matching localization entry.
 			PerformanceButton.GetComponentInChildren<UILabel>().SetLocalizedText(string.Format("%{0}%{1}%physx%", Profile.PhysXQuality.ToString().ToLower(), Environment.NewLine));
@@ -61,7 +61,7 @@ namespace Assets.Scripts.MonoBehaviour
 		private void ChangePerformance()
 		{
 			// Cycles through quality values 0, 1, 2 and then back to Low.
-			if ((int)Profile.PhysXQuality + 1 > 2)
+			if ((int)Profile.PhysXQuality + 1 > (int)PhysXQuality.High)
 			{
 				Profile.PhysXQuality = PhysXQuality.Low;
 			}
@@ -77,7 +77,7 @@ namespace Assets.Scripts.MonoBehaviour
 		private void ChangeBrightness()
 		{
 			// Cycles through brightness values 0 to 4 and then back to Brightness0.
-			if ((int)Profile.Brightness + 1 > 4)
+			if ((int)Profile.Brightness + 1 > (int)Brightness.Brightness100)
 			{
 				Profile.Brightness = Brightness.Brightness0;
 			}
