@@ -74,8 +74,8 @@ public class MonstersManager : Engine
 		// Next's upper bound is exclusive, so the length is 1 to 3.
 		var length = random.Next(1, 4);
 		var result = string.Empty;
-		var rnd = new[] { -180, -80, 80, 180 };
-		var position = rnd[random.Next(rnd.Length)];
+		var offsets = new[] { -180, -80, 80, 180 };
+		var position = offsets[random.Next(offsets.Length)];
 		// The label is pushed 42 units inward from the panel's edge, with a random offset along
 		// that edge.
 		var xy = panel.PanelTweenPosition == PanelTweenPosition.Left ? new Vector2(42, position)
