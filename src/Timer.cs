@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 
 using System.Collections;
+using Assets.Scripts.Enums;
 
 /// <summary>
 /// Countdown bar whose width shrinks with the remaining time and whose colour goes green, yellow,
@@ -37,7 +38,7 @@ public class Timer : Engine {
 
     public void Update() {
         // Nothing runs unless the game is running and Timeout is non-negative.
-        if (Game.State != Assets.Scripts.Enums.GameState.Running || Game.Timeout < 0) {
+        if (Game.State != GameState.Running || Game.Timeout < 0) {
             return;
         }
         var timeLeft = TimeLeft;
