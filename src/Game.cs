@@ -438,11 +438,11 @@ public class Game : Engine
     private int DefineBubbleIndex()
     {
         var randValue = _random.Next(0, 100);
-        var summary = 0;
+        var sum = 0;
         for (var i = 0; i < ActiveLevel.BubbleDistribution.Length; i++)
         {
-            summary += ActiveLevel.BubbleDistribution[i];
-            if (randValue < summary)
+            sum += ActiveLevel.BubbleDistribution[i];
+            if (randValue < sum)
                 return i;
         }
         throw new Exception();
