@@ -357,7 +357,7 @@ public class InterfaceManager : Engine
         // The panel is activated so its children can be found and destroyed, then deactivated
         // again.
         PanelManager.LevelPanel.gameObject.SetActive(true);
-        var lastPosition = new Vector2(-140, 350);
+        var firstPosition = new Vector2(-140, 350);
         var delta = new Vector2(140, -140);
 
         // Removes all level buttons except the exit button before rebuilding.
@@ -379,7 +379,7 @@ public class InterfaceManager : Engine
             uiButton.transform.parent = PanelManager.LevelPanel.transform;
             uiButton.transform.localScale = Vector3.one;
             // Three columns 140 units apart from (-140, 350), e.g. index 4 sits at (0, 210).
-            uiButton.transform.localPosition = new Vector3(lastPosition.x + delta.x * (i % 3), lastPosition.y + Mathf.Floor(i / 3f) * delta.y);
+            uiButton.transform.localPosition = new Vector3(firstPosition.x + delta.x * (i % 3), firstPosition.y + Mathf.Floor(i / 3f) * delta.y);
             // Locals are copied per iteration so each lambda keeps its own level.
             uiButton.GetComponent<GameButton>().MouseUp += () => StartGame(progress, levelId);
             uiButton.GetComponent<GameButton>().Icon.spriteName = buttonName;
