@@ -15,19 +15,16 @@ public class Jaws : Default
 	public Vector3 RightPartStartPosition;
 	public Vector3 RightPartEndPosition;
 
-	private bool _activated;
-
 	public override void ActivateExtension(bool activate)
 	{
 		base.ActivateExtension(activate);
-		_activated = activate;
 
 		if (activate)
 		{
 			TaskScheduler.CreateTask(() =>
 				{
 					// A deactivation during the delay keeps the jaws off and the loop unstarted.
-					Enabled = _activated;
+					Enabled = Activated;
 					DoAction();
 				}, DefaultDelay);
 		}

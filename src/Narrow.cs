@@ -9,13 +9,10 @@ public class Narrow : Default
 	public GameObject LeftSphere;
 	public GameObject RightSphere;
 
-	private bool _activated;
-
 	public override void ActivateExtension(bool activate)
 	{
 		base.ActivateExtension(activate);
-		_activated = activate;
-		if (activate) TaskScheduler.CreateTask(() => Enabled = _activated, DefaultDelay);
+		if (activate) TaskScheduler.CreateTask(() => Enabled = Activated, DefaultDelay);
 		else Enabled = false;
 	}
 
